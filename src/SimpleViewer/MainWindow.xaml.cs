@@ -1811,7 +1811,7 @@ namespace SimpleViewer
                     // Starts another process of this executable with the picture path as its
                     // argument, both passed through Util.DBL; the new window opens that path at
                     // start-up.
-                    System.Diagnostics.Process.Start( Util.DBL( System.Reflection.Assembly.GetExecutingAssembly().Location ), Util.DBL( data.path_pic ) );
+                    System.Diagnostics.Process.Start( Util.DBL( Util.ExePath ), Util.DBL( data.path_pic ) );
                 }
                 catch( Exception e )
                 {
@@ -3375,6 +3375,11 @@ namespace SimpleViewer
         /// </summary>
         private void ExecuteDebugButton( object sender, RoutedEventArgs age )
         {
+            if( debug_info == null )
+            {
+                debug_info = new DebugInfo( this );
+                debug_info.Show();
+            }
         }
     }
 }
