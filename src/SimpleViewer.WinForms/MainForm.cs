@@ -691,6 +691,8 @@ namespace SimpleViewer
                     RecentlyUsedFilesMenuItem.DropDownItems.RemoveAt(index);
                 }
                 RecentlyUsedFilesMenuItem.DropDownItems.Insert(0, Item);
+                // The clear item, last in the menu, has something to clear again.
+                RecentlyUsedFilesMenuItem.DropDownItems[RecentlyUsedFilesMenuItem.DropDownItems.Count - 1].Enabled = true;
             }
 
             // The menu always ends with a separator and the clear item, so Count - 2 is the number
@@ -707,6 +709,8 @@ namespace SimpleViewer
         {
             if (!File.Exists(Application.StartupPath + "\\" + Properties.Resources.HistoriesFile))
             {
+                // With no saved list the menu still gets its separator and clear item.
+                RecentlyUsedFilesClearMenuItem_Click(this, EventArgs.Empty);
                 return;
             }
 
