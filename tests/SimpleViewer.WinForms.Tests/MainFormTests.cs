@@ -151,6 +151,18 @@ namespace SimpleViewer.Tests
         }
 
         [Fact]
+        public void DroppedFilesAreBrowsed()
+        {
+            string a = Picture("a.png", 40, 30), b = Picture("b.png", 50, 30);
+            Picture("c.png", 40, 30);
+            form.Show();
+            var data = new DataObject(DataFormats.FileDrop, new[] { b, a });
+            Call("OnDragDrop", new DragEventArgs(data, 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy));
+            Assert.Equal(new List<string> { b, a }, Get("FileNameList"));
+            Assert.StartsWith("b.png (50 x 30", form.Text);
+        }
+
+        [Fact]
         public void DragPansThePicture()
         {
             form.Show();
