@@ -43,7 +43,7 @@ namespace SimpleViewer
             return SupportedExtensions.Contains(Path.GetExtension(fileName).ToLower());
         }
 
-        /// <summary> 画像を読込む。壊れたファイルは例外 </summary>
+        /// <summary> 画像を読込む。壊れたファイルは例外。表示の大きさは SetBitmap が決める </summary>
         public void CreateImage(string fileName)
         {
             Image image;
@@ -56,7 +56,6 @@ namespace SimpleViewer
             Original?.Dispose();
             Original = image;
             ImageSize = image.Size;
-            ScalingImage();
         }
 
         /// <summary> 実サイズか縮小した画像を表示用にする </summary>

@@ -41,9 +41,10 @@ namespace BELVAVIO.ImageLib
         {
             if (x < 0 || y < 0 || x >= img.PixelWidth || y >= img.PixelHeight)
                 return Colors.Transparent;
-            var bgra = new FormatConvertedBitmap(img, PixelFormats.Bgra32, null, 0);
+            // マウス移動ごとに呼ばれるので、その1画素だけを切り出して変換する
+            var bgra = new FormatConvertedBitmap(new CroppedBitmap(img, new System.Windows.Int32Rect(x, y, 1, 1)), PixelFormats.Bgra32, null, 0);
             var pixel = new byte[4];
-            bgra.CopyPixels(new System.Windows.Int32Rect(x, y, 1, 1), pixel, 4, 0);
+            bgra.CopyPixels(pixel, 4, 0);
             return Color.FromArgb(pixel[3], pixel[2], pixel[1], pixel[0]);
         }
 
