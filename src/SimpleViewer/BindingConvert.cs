@@ -155,7 +155,7 @@ namespace SimpleViewer
             }
             catch (Exception)
             {
-                return 0;
+                return false;
             }
             return false;
         }

@@ -263,8 +263,9 @@ namespace SimpleViewer
 
                         // An existing target is replaced only after the user confirms with OK. It
                         // is deleted first because File.Move does not overwrite. Cancel leaves
-                        // both files and the entry unchanged.
-                        if( File.Exists( path ) )
+                        // both files and the entry unchanged. A change of letter case alone finds
+                        // the file itself, which is moved without deleting anything.
+                        if( File.Exists( path ) && !string.Equals( path, Info.Path, StringComparison.OrdinalIgnoreCase ) )
                         {
                             MessageBoxResult res = MessageBox.Show( "既にファイルが存在します。ファイルを置き換えしますか？", "ファイル名変更", MessageBoxButton.OKCancel );
 
@@ -714,13 +715,15 @@ namespace SimpleViewer
             UpdatePicture( type, source, decoder );
 
             // ファイル監視開始
-            watch = null;
-            // A new watcher replaces the previous one, for the picture's folder. It watches
-            // writes, file names and folder names, and its handlers only mark the lists stale.
+            watch?.Dispose();
+            // A new watcher replaces the previous one, which is disposed, for the picture's
+            // folder. It watches writes, file names and folder names, and its handlers only mark
+            // the lists stale.
             watch = new FileSystemWatcher();
             watch.Path = data.path_pic_dir;
             watch.NotifyFilter = NotifyFilters.LastWrite | NotifyFilters.FileName | NotifyFilters.DirectoryName;
             watch.Changed += new FileSystemEventHandler( OnDirChanged );
+            watch.Created += new FileSystemEventHandler( OnDirChanged );
             watch.Deleted += new FileSystemEventHandler( OnDirChanged );
             watch.Renamed += new RenamedEventHandler( OnDirRenamed );
             watch.EnableRaisingEvents = true;
@@ -1549,8 +1552,8 @@ namespace SimpleViewer
                     }
                     else
                     {
-                        // Pictures without a decoder, such as pasted images, are written from
-                        // data.img.
+                        // Pictures without a decoder, such as pasted or converted images, are
+                        // written from data.img.
                         ImageFileFormat.EncodeImage( type, path, data.img );
                     }
 
@@ -2077,12 +2080,14 @@ namespace SimpleViewer
             {
                 // FormatConvert returns null when it cannot convert, and the picture is then left
                 // unchanged. The result is assigned to data.img directly rather than through
-                // UpdatePicture, so type, decoder and shown size keep their values.
+                // UpdatePicture, so type and shown size keep their values. The decoder is dropped,
+                // so save-as, copy and the animation take the converted picture, not the file's.
                 var img2 = ImageLib.FormatConvert( data.img, PixelFormats.BlackWhite );
 
                 if( img2 != null )
                 {
                     data.img = img2;
+                    data.decoder = null;
                     ViewPicture();
                 }
             }
@@ -2099,6 +2104,7 @@ namespace SimpleViewer
                 if( img2 != null )
                 {
                     data.img = img2;
+                    data.decoder = null;
                     ViewPicture();
                 }
             }
@@ -2115,6 +2121,7 @@ namespace SimpleViewer
                 if( img2 != null )
                 {
                     data.img = img2;
+                    data.decoder = null;
                     ViewPicture();
                 }
             }
@@ -2133,6 +2140,7 @@ namespace SimpleViewer
                 if( img2 != null )
                 {
                     data.img = img2;
+                    data.decoder = null;
                     ViewPicture();
                 }
             }
@@ -2151,6 +2159,7 @@ namespace SimpleViewer
                 if( img2 != null )
                 {
                     data.img = img2;
+                    data.decoder = null;
                     ViewPicture();
                 }
             }
@@ -2167,6 +2176,7 @@ namespace SimpleViewer
                 if( img2 != null )
                 {
                     data.img = img2;
+                    data.decoder = null;
                     ViewPicture();
                 }
             }
@@ -2183,6 +2193,7 @@ namespace SimpleViewer
                 if( img2 != null )
                 {
                     data.img = img2;
+                    data.decoder = null;
                     ViewPicture();
                 }
             }
@@ -2199,6 +2210,7 @@ namespace SimpleViewer
                 if( img2 != null )
                 {
                     data.img = img2;
+                    data.decoder = null;
                     ViewPicture();
                 }
             }
@@ -2215,6 +2227,7 @@ namespace SimpleViewer
                 if( img2 != null )
                 {
                     data.img = img2;
+                    data.decoder = null;
                     ViewPicture();
                 }
             }
@@ -2231,6 +2244,7 @@ namespace SimpleViewer
                 if( img2 != null )
                 {
                     data.img = img2;
+                    data.decoder = null;
                     ViewPicture();
                 }
             }
@@ -2247,6 +2261,7 @@ namespace SimpleViewer
                 if( img2 != null )
                 {
                     data.img = img2;
+                    data.decoder = null;
                     ViewPicture();
                 }
             }
@@ -2264,6 +2279,7 @@ namespace SimpleViewer
                 if( img2 != null )
                 {
                     data.img = img2;
+                    data.decoder = null;
                     ViewPicture();
                 }
             }
@@ -3341,7 +3357,15 @@ namespace SimpleViewer
                     // The new name stays in the current folder.
                     string newname = data.path_pic_dir + "\\" + PicName.Text;
 
-                    System.IO.File.Move( data.path_pic, newname );
+                    try
+                    {
+                        System.IO.File.Move( data.path_pic, newname );
+                    }
+                    catch( System.Exception e )
+                    {
+                        Util.ErrorDlg( "ファイル名の変更に失敗しました", e );
+                        return;
+                    }
 
                     // Reopening under the new path updates data before the lists are rebuilt.
                     OpenPicture( newname );

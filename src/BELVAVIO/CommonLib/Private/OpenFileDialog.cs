@@ -283,7 +283,7 @@ namespace BELVAVIO.CommonLib.Private
 
         public override bool Equals(object obj)
         {
-            return base_dialog.Equals(obj);
+            return obj is OpenFileDialog dlg && base_dialog.Equals(dlg.base_dialog);
         }
 
         public override int GetHashCode()
