@@ -3357,13 +3357,9 @@ namespace SimpleViewer
                     // The new name stays in the current folder.
                     string newname = data.path_pic_dir + "\\" + PicName.Text;
 
-                    try
+                    // MoveFileTo shows the error of a failed move, and the picture stays as it was.
+                    if( MoveFileTo( data.path_pic, newname ) == false )
                     {
-                        System.IO.File.Move( data.path_pic, newname );
-                    }
-                    catch( System.Exception e )
-                    {
-                        Util.ErrorDlg( "ファイル名の変更に失敗しました", e );
                         return;
                     }
 
