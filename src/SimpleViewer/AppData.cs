@@ -197,8 +197,8 @@ namespace SimpleViewer
                 // displayed size of 800x450. The setter still clamps, so a tiny image in a huge
                 // viewport stops at 50.
                 case ViewMode.FitWinddow:
-                    double rate_w = (double)ViewportWidth / (double)img_w;
-                    double rate_h = (double)ViewportHeight / (double)img_h;
+                    double rate_w = ViewportWidth / img_w;
+                    double rate_h = ViewportHeight / img_h;
                     ScaleRate = rate_w < rate_h ? rate_w : rate_h;
                     break;
             }

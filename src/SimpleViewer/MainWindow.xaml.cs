@@ -499,7 +499,7 @@ namespace SimpleViewer
                 }
                 else
                 {
-                    Util.ErrorDlg( "画像ファイルの読み込みに失敗しました。:" + App.CommandLineArgs( 1 ).ToString() );
+                    Util.ErrorDlg( "画像ファイルの読み込みに失敗しました。:" + path );
                 }
             }
             // 履歴メニュー
@@ -1335,10 +1335,9 @@ namespace SimpleViewer
             // ChangedScaleSliderValue does not rescale.
             isScaleSliderEnabled = false;
             ScaleLabel.Text = (data.ScaleRate).ToString("#0.00");
-            // This is the inverse of the slider mapping, and the divisor is
-            // ln(rate_slider_base_value). Example: scale 2 gives ln 2 / 0.0023026, about 301;
-            // scale 0.5 gives about -301.
-            ScaleSlider.Value = (double)( Math.Log( scale ) / 0.0023025850929939925 );     // = Log(scale) / Log(rate_slider_base_value)
+            // This is the inverse of the slider mapping. Example: scale 2 gives ln 2 / 0.0023026,
+            // about 301; scale 0.5 gives about -301.
+            ScaleSlider.Value = Math.Log( scale ) / Math.Log( rate_slider_base_value );
             isScaleSliderEnabled = true;
         }
 
@@ -1594,10 +1593,8 @@ namespace SimpleViewer
         private void Executed_Command_Property( object sender, ExecutedRoutedEventArgs age )
         {
             //プロパティウィンドウの表示
-            //プロパティページのタイトルを設定
-            string PropertyTital = String.Empty;        // ""
             // Opens the shell properties sheet for the current file, without an owner window.
-            SHObjectProperties( IntPtr.Zero, SHOP_FILEPATH, data.path_pic, PropertyTital );
+            SHObjectProperties( IntPtr.Zero, SHOP_FILEPATH, data.path_pic, string.Empty );
         }
 
         /// <summary>
@@ -1648,7 +1645,7 @@ namespace SimpleViewer
                 searcher = new ImageSearch();
                 // The similarity from the dialog becomes a tolerance: 90 gives (100 - 90) / 100 =
                 // 0.10, and 100 gives 0.
-                searcher.HitRate = ( 100.0 - (double)dlg.Similarity.Value ) / 100.0;
+                searcher.HitRate = ( 100.0 - dlg.Similarity.Value ) / 100.0;
                 // Search runs synchronously on this thread and fills data.search_list. searcher is
                 // set for the duration of this call, which disables the Find command and lets
                 // OnClosing stop the search.
@@ -1698,7 +1695,7 @@ namespace SimpleViewer
                 SearchList.DataContext = srcCollectionView;
                 SearchList.SelectedIndex = -1;
 
-                ((Xceed.Wpf.AvalonDock.Layout.LayoutContent)(SearchListView)).Title = "検索結果： ヒット " + hit_count.ToString() + " 件";
+                SearchListView.Title = "検索結果： ヒット " + hit_count.ToString() + " 件";
                 SearchListView.Show();
             }
         }
@@ -3144,9 +3141,9 @@ namespace SimpleViewer
             data.ScaleRate = scale;
 
             // 画像のスケールサイズを計算
-            data.img_rw = (int)( (double)data.img_w * data.ScaleRate );
+            data.img_rw = (int)( data.img_w * data.ScaleRate );
             // The shown size is truncated toward zero: a 333-pixel-wide image at 1.5 gives 499.
-            data.img_rh = (int)( (double)data.img_h * data.ScaleRate );
+            data.img_rh = (int)( data.img_h * data.ScaleRate );
 
             // イメージの拡大を更新
             PicViewImage.Width = data.img_rw;
@@ -3213,7 +3210,7 @@ namespace SimpleViewer
         private void ChangeAngle( int angle, double cx, double cy )
         {
             // 画像の回転角度を設定
-            data.RotateAngle = (int)angle;
+            data.RotateAngle = angle;
 
             // The single RotateTransform in data is reused and assigned to the image again,
             // because ViewPicture_Tick sets RenderTransform to null on each redraw.

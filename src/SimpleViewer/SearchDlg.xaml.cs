@@ -35,11 +35,11 @@ namespace SimpleViewer
             if (img.PixelWidth > img.PixelHeight)
             {
                 SearchSample.Width = 100;
-                SearchSample.Height = (double)(img.PixelHeight * 100 / img.PixelWidth);
+                SearchSample.Height = img.PixelHeight * 100 / img.PixelWidth;
             }
             else
             {
-                SearchSample.Width = (double)(img.PixelWidth * 100 / img.PixelHeight);
+                SearchSample.Width = img.PixelWidth * 100 / img.PixelHeight;
                 SearchSample.Height = 100;
             }
 
