@@ -280,8 +280,7 @@ namespace SimpleViewer
         protected override void OnKeyPress(KeyPressEventArgs e)
         {
             base.OnKeyPress(e);
-            // 27 is the Escape character.
-            if (!e.KeyChar.Equals(Convert.ToChar(27)))
+            if (!e.KeyChar.Equals((char)Keys.Escape))
             {
                 return;
             }
@@ -383,11 +382,11 @@ namespace SimpleViewer
             {
                 return;
             }
-            int Rp;
+            int index;
             // A file missing from the list gives -1 and so loads the first entry; after the last
             // entry it wraps to index 0.
-            Rp = FileNameList.IndexOf(FileName);
-            FileName = FileNameList[Rp < FileNameList.Count - 1 ? Rp + 1 : 0];
+            index = FileNameList.IndexOf(FileName);
+            FileName = FileNameList[index < FileNameList.Count - 1 ? index + 1 : 0];
 
             if (!LoadImage()) { return; }
             SetPictureInfoText();
@@ -566,8 +565,7 @@ namespace SimpleViewer
         private void RecentlyUsedFilesClearMenuItem_Click(object sender, EventArgs e)
         {
             RecentlyUsedFilesMenuItem.DropDownItems.Clear();
-            var Istem2 = new ToolStripSeparator();
-            RecentlyUsedFilesMenuItem.DropDownItems.Add(Istem2);
+            RecentlyUsedFilesMenuItem.DropDownItems.Add(new ToolStripSeparator());
 
             var Item = new ToolStripMenuItem
             {
@@ -621,10 +619,10 @@ namespace SimpleViewer
                 {
                     continue;
                 }
-                ToolStripMenuItem RecentlyUsedFilesMenuItem = (ToolStripMenuItem)Menuitem;
-                if (!string.IsNullOrEmpty((string)RecentlyUsedFilesMenuItem.Tag))
+                ToolStripMenuItem HistoryMenuItem = (ToolStripMenuItem)Menuitem;
+                if (!string.IsNullOrEmpty((string)HistoryMenuItem.Tag))
                 {
-                    HistoryFiles.Add((string)RecentlyUsedFilesMenuItem.Tag);
+                    HistoryFiles.Add((string)HistoryMenuItem.Tag);
                 }
             }
             return HistoryFiles;
@@ -727,8 +725,7 @@ namespace SimpleViewer
                     AddFileHistory(item, true);
                 }
                 // Added after the entries so the separator and clear item sit at the end.
-                var Istem2 = new ToolStripSeparator();
-                RecentlyUsedFilesMenuItem.DropDownItems.Add(Istem2);
+                RecentlyUsedFilesMenuItem.DropDownItems.Add(new ToolStripSeparator());
 
                 var Item = new ToolStripMenuItem
                 {
